@@ -1,0 +1,28 @@
+using UnityEngine;
+using System;
+using Boo.Lang;
+
+[Serializable]
+public class Card 
+{
+	public RectTransform	@object;
+	public int				suit;
+	public int				nominal;
+}
+
+[Serializable]
+public class SpecialCardInfo 
+{
+	public string			caption;
+	public Sprite			image = new Sprite();
+	public SpecialCardType	type;
+	public int				quantity;
+	public Color			color = Color.white;
+}
+
+[Serializable]
+public class Suit 
+{
+	public Sprite		image = new Sprite();
+	public Color		color = Color.white;
+}
