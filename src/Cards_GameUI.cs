@@ -123,7 +123,7 @@ public class Cards_GameUI : MonoBehaviour
 				case GameEvent.GameOver: //end of game
 						if (!game.enemyAI)	//end of PvP game
 						{
-							if (winPanelText) winPanelText.text = "GAME OVER<br> "+((game.totalScore.x > game.totalScore.y)?"PLAYER 1":"PLAYER 2")+"  WINS!";	//display player who won the game
+							if (winPanelText) winPanelText.text = "GAME OVER\n "+((game.totalScore.x > game.totalScore.y)?"PLAYER 1":"PLAYER 2")+"  WINS!";	//display player who won the game
 							ShowWithChildren(winPanel, true);																									//show winPanel
 							if (audioManager) audioManager.PlayMusicOnce(audioManager.musicWin);																//play win music (it does not matter who actually won, so play win music for both wins and loses)
 						}

@@ -39,7 +39,7 @@ public partial class Cards_Generator : MonoBehaviour
 		//------------FIX ERRORS---------------
 		if (suits.Length < 4)
 		{
-			suits = new Suit[4];
+			suits = new Suit[] { new Suit(), new Suit(), new Suit(), new Suit() };
 			Debug.LogError("CARDS GENERATION: Suits amount should be > 3   <RESETED>");
 		}
 		if (cardsPerSuit < 2)

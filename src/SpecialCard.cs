@@ -115,9 +115,11 @@ public class SpecialCard
 			if (game.playerCards[_suit].Count > 0) game.playerCards[_suit][0].@object.gameObject.SetActive(true);//if cards left in slot - activate first (top) card in players slot
 			game.playerScore = CalculateScore(game.playerCards);												//re-calculate player score
 		}
-		game.ResetEvent(game.autoActionDelay);								//reset event (Reset event timer)
-		
-		game.CheckAutoTake();												//check for automatic TAKE action
+		if (game.gameEvent != GameEvent.Fail)								//unless the stolen card has busted the pool
+		{
+			game.ResetEvent(game.autoActionDelay);							//reset event (Reset event timer)
+			game.CheckAutoTake();											//check for automatic TAKE action
+		}
 		
 		pickedSlot = -1;													//reset picked slot status
 	}

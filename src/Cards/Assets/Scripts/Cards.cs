@@ -26,3 +26,27 @@ public class Suit
 	public Sprite		image = new Sprite();
 	public Color		color = Color.white;
 }
+
+public enum GameEvent
+{
+	None,
+	Start,
+	PullCard,
+	Fail,
+	Take,
+	PassTurn,
+	Win,
+	Lose,
+	Restart,
+	GameOver,
+	SpecialCard
+}
+
+//a special card's suit is -(int)type
+public enum SpecialCardType
+{
+	None = 0,
+	Fail,
+	StealCard,
+	StealToPool
+}

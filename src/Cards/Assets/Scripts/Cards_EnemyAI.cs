@@ -60,7 +60,7 @@ public class Cards_EnemyAI : MonoBehaviour
 			target = game.poolCards[game.inPool - 1];
 		if (game.gameEvent != GameEvent.Fail && !game.playerTurn && target != null) 
 			if (target.suit < 0 && specialyProcessed != game.inPool) //target is special and is't processed yet
-				StartCoroutine(ProcessSpecialCard((SpecialCardType) -target.suit));
+				StartCoroutine(ProcessSpecialCard((SpecialCardType) (-target.suit)));
 			else CheckPoolWeight(target);
 	}
 	

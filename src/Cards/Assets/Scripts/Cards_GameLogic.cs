@@ -51,11 +51,19 @@ public class Cards_GameLogic : MonoBehaviour
 	// Use this for initialization
 	public IEnumerator Start () 
 	{
+		poolCards		= new Card[inPool];				//one entry a pool slot (Generate leaves inPool = poolLength)
+		playerCards		= new List<Card>[suitsAmount];	//one list a suit
+		enemyCards		= new List<Card>[suitsAmount];
+		for (int i = 0; i < suitsAmount; i++) { playerCards[i] = new List<Card>(); enemyCards[i] = new List<Card>(); }
+		releaseCards	= new List<Card>();
+		remainCards		= totalCards = deckCards.Count;
+		deckScore		= startDeckScore;
+		
 		yield return new WaitForSeconds(autoActionDelay);
 		
 		if (enemyAI) enemyAI.Init(this);
 		
-		specialCard = new SpecialCard(this, suitsAmount);
+		specialCard = new SpecialCard(this);
 		
 		PassTurn(autoActionDelay);
 	}
@@ -152,7 +160,7 @@ public class Cards_GameLogic : MonoBehaviour
 	{
 		Cards_GameLogic		game = this;
 		
-		if (poolScore <= 0 && remainCards > 0) return;
+		if (poolScore <= 0 && remainCards > 0 && inPool < poolCards.Length) return;	//a full pool is taken even with no score
 		
 		if (gameEvent == GameEvent.None && !cardMoves && Time.timeScale > 0)
 		{
@@ -199,7 +207,7 @@ public class Cards_GameLogic : MonoBehaviour
 		if (poolCards[inPool - 1].suit < 0) 
 		{
 			gameEvent = GameEvent.SpecialCard;
-			specialCard.Process((SpecialCardType) -poolCards[inPool - 1].suit);
+			specialCard.Process((SpecialCardType) (-poolCards[inPool - 1].suit));
 		}
 	}
 	
