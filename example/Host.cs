@@ -35,7 +35,8 @@ public class Host
 		int _number = 0;
 		if (_words.Length > 1 && !int.TryParse(_words[1], out _number)) return "not a number: " + _words[1] + "\n";
 		
-		if (_verb == "play" && menu) menu.LoadLevel(_number);
+		if (_verb == "play" && (_number < 0 || _number > 2)) return "no level " + _number + "\n";
+		else if (_verb == "play" && menu) menu.LoadLevel(_number);
 		else if (_verb == "play") return "no menu on this level\n";
 		else if (_verb == "wait") Run(_number);
 		else if (!ui && Array.IndexOf(new[] { "draw", "take", "rclick", "enter", "pick", "esc", "pause", "restart", "menu" }, _verb) >= 0) return "no match on this level\n";
