@@ -65,7 +65,7 @@ public class Cards_GameUI : MonoBehaviour
 		else Debug.LogWarning("No audioManager assigned to GameUI script!  <Audio disabled>");
 	}
 	
-	public void FixedUpdate()
+	public void Update()
 	{
 		if (Input.GetKeyUp(KeyCode.Escape)) Pause();	//Pause by "ESC" key
 		
@@ -98,7 +98,7 @@ public class Cards_GameUI : MonoBehaviour
 				break;
 				
 				case GameEvent.Win: //winner was picked in current round
-						winPanelText.text = game.enemyAI?"YOU WIN":"PLAYER 1 WINS";		//display win/player1 win message
+						if (winPanelText) winPanelText.text = game.enemyAI?"YOU WIN":"PLAYER 1 WINS";		//display win/player1 win message
 						ShowWithChildren(winPanel, false);								//show WIN panel
 						if (audioManager) audioManager.PlayMusicOnce(audioManager.musicWin);	//play win music once
 				break;
@@ -106,7 +106,7 @@ public class Cards_GameUI : MonoBehaviour
 				case GameEvent.Lose: //current round was loss for the player
 						if (!game.enemyAI) 
 						{
-							winPanelText.text = "PLAYER 2 WINS";						//display player2 win message
+							if (winPanelText) winPanelText.text = "PLAYER 2 WINS";						//display player2 win message
 							ShowWithChildren(winPanel, false);							//show WIN panel
 						}
 						else ShowWithChildren(losePanel, false);						//show LOSE panel

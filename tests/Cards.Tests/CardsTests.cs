@@ -128,6 +128,12 @@ public class CardsTests : IDisposable
 		Assert.True(game.playerTurn);
 		Assert.Contains("message: PLAYER 1  TURN", screen);
 		Assert.All(game.enemyCards, s => Assert.Empty(s));
+		
+		game.cardMovementTime = 1.5f;	//the busting card lands after the pool is discarded
+		Draw(host, Regular(2, 3));
+		Draw(host, Regular(2, 4));
+		Assert.Equal(5, game.releaseCards.Count);
+		Assert.DoesNotContain("Exception", output.ToString());
 	}
 	
 	[Fact]
@@ -149,6 +155,8 @@ public class CardsTests : IDisposable
 		Assert.Equal(2, game.playerScore);
 		Assert.Contains("player 2: 0:6(+1)  1:5  2:-  3:-", screen);
 		Assert.Contains("score 2 : 11", screen);
+		Assert.False(game.enemyCards[0][1].@object.gameObject.activeSelf);		//the lower card is hidden under the top one
+		Assert.True(game.enemyCards[0][0].@object.gameObject.activeSelf);
 		Assert.Contains("audio: take", output.ToString());
 		Assert.True(game.playerTurn);
 	}
@@ -328,6 +336,20 @@ public class CardsTests : IDisposable
 		Assert.Equal(GameEvent.GameOver, game.gameEvent);
 		Assert.Contains("panel WinPanel: GAME OVER /  PLAYER 2  WINS! [button]", over);
 		Assert.Equal("GAME OVER\n PLAYER 2  WINS!", host.ui.winPanel.GetComponent<Text>().text);
+		
+		host.Command("menu");
+		host.menu.LoadLevel(2);
+		Engine.Frame();									//built, not yet started
+		host.ui.winPanel = new GameObject("WinPanel");	//a win panel without a Text
+		host.ui.winPanel.SetActive(false);
+		host.Command("wait 0");
+		game = host.game;
+		Draw(host, Regular(1, 3));
+		host.Command("take");
+		Deck(game, Regular(0, 5));
+		host.Command("draw");							//player 1 wins the round
+		Assert.Equal(1, game.totalScore.x);
+		Assert.DoesNotContain("Exception", output.ToString());
 	}
 	
 	[Fact]
@@ -358,6 +380,9 @@ public class CardsTests : IDisposable
 		string resumed = host.Command("pause");
 		Assert.Equal(1, Time.timeScale);
 		Assert.DoesNotContain("PausePanel", resumed);
+		host.Command("esc");
+		Assert.DoesNotContain("PausePanel", host.Command("esc"));	//Escape again resumes too
+		Assert.Equal(1, Time.timeScale);
 		Assert.Contains("remaining 29", host.Command("draw"));
 	}
 	

@@ -204,7 +204,7 @@ public class Cards_GameLogic : MonoBehaviour
 	
 	public void CheckSpecial ()
 	{
-		if (poolCards[inPool - 1].suit < 0) 
+		if (inPool > 0 && poolCards[inPool - 1] != null && poolCards[inPool - 1].suit < 0)	//the pool may be discarded or taken before the card lands
 		{
 			gameEvent = GameEvent.SpecialCard;
 			specialCard.Process((SpecialCardType) (-poolCards[inPool - 1].suit));
@@ -372,7 +372,7 @@ public class Cards_GameLogic : MonoBehaviour
 	{
 		int		i;
 
-		if (!playerTurn)
+		if (playerCards[_card.suit].Contains(_card))	//the taker's slot, whether or not the turn has passed yet
 		{
 			for (i = 0; i < playerCards[_card.suit].Count; i++)
 				playerCards[_card.suit][i].@object.gameObject.SetActive(false);
