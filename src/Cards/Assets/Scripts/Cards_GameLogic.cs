@@ -71,8 +71,6 @@ public class Cards_GameLogic : MonoBehaviour
 	// Update is called once per frame
 	public void Update () 
 	{
-		Cards_GameLogic game = this;
-		
 		if (playerTurn || !enemyAI)
 		{
 			if (Input.GetMouseButtonUp(1)) PullCard();
@@ -81,8 +79,8 @@ public class Cards_GameLogic : MonoBehaviour
 			if (gameEvent == GameEvent.SpecialCard)
 			{
 				if (Input.GetMouseButtonUp(0)) 
-					if (playerTurn) specialCard.pickedSlot = game.PickSlotInCoordinates(enemySlots, (Vector2) Input.mousePosition, enemyCards);
-					else specialCard.pickedSlot = game.PickSlotInCoordinates(playerSlots, (Vector2) Input.mousePosition, playerCards);
+					if (playerTurn) specialCard.pickedSlot = PickSlotInCoordinates(enemySlots, Input.mousePosition, enemyCards);
+					else specialCard.pickedSlot = PickSlotInCoordinates(playerSlots, Input.mousePosition, playerCards);
 				
 				if (callSpecial) CheckSpecial();
 			}
@@ -115,8 +113,6 @@ public class Cards_GameLogic : MonoBehaviour
 	
 	public void CardToPool (List<Card> _sourceCards, int _id)
 	{
-		Cards_GameLogic		game = this;
-		
 		_sourceCards[_id].@object.gameObject.SetActive(true);
 		
 		poolCards[inPool] = _sourceCards[_id];
@@ -129,7 +125,7 @@ public class Cards_GameLogic : MonoBehaviour
 		inPool++;
 		
 		StartCoroutine(MoveCard(poolCards[inPool - 1], poolSlots[inPool - 1], new CardCallable(delegate {
-			game.CheckSpecial(); 
+			CheckSpecial(); 
 		})));
 	}
 	
@@ -158,16 +154,14 @@ public class Cards_GameLogic : MonoBehaviour
 	
 	public void Take ()
 	{
-		Cards_GameLogic		game = this;
-		
 		if (poolScore <= 0 && remainCards > 0 && inPool < poolCards.Length) return;	//a full pool is taken even with no score
 		
 		if (gameEvent == GameEvent.None && !cardMoves && Time.timeScale > 0)
 		{
 			gameEvent = GameEvent.Take;
 			
-			if (playerTurn) playerScore = game.GetCards(playerCards, playerSlots);
-			else enemyScore = game.GetCards(enemyCards, enemySlots);
+			if (playerTurn) playerScore = GetCards(playerCards, playerSlots);
+			else enemyScore = GetCards(enemyCards, enemySlots);
 			
 			CheckWin(autoActionDelay);
 		}
@@ -231,8 +225,6 @@ public class Cards_GameLogic : MonoBehaviour
 	
 	public void CheckWin ()
 	{
-		Cards_GameLogic game = this;
-		
 		if (remainCards <= 0)
 		{
 			if (playerScore > enemyScore)
@@ -252,7 +244,7 @@ public class Cards_GameLogic : MonoBehaviour
 				
 			RoundOver(autoActionDelay * 2);
 		} 
-		else game.PassTurn();
+		else PassTurn();
 	}
 	
 	public void PassTurn (float _delay)
@@ -283,8 +275,6 @@ public class Cards_GameLogic : MonoBehaviour
 	
 	public void RoundOver ()
 	{
-		Cards_GameLogic game = this;
-		
 		if (winTotalScore > 0 && (totalScore.x >= winTotalScore || totalScore.y >= winTotalScore)) gameEvent = GameEvent.GameOver;
 		else
 		{
@@ -298,11 +288,11 @@ public class Cards_GameLogic : MonoBehaviour
 				poolCards[i] = null;
 			}
 			
-			game.ResetCards(releaseCards);
+			ResetCards(releaseCards);
 			for (int i = 0; i < enemyCards.Length; i++)
-				game.ResetCards(enemyCards[i]);
+				ResetCards(enemyCards[i]);
 			for (int i = 0; i < playerCards.Length; i++)
-				game.ResetCards(playerCards[i]);
+				ResetCards(playerCards[i]);
 				
 			deckScore		= startDeckScore;
 			remainCards		= deckCards.Count;
@@ -335,15 +325,13 @@ public class Cards_GameLogic : MonoBehaviour
 	
 	public void TransferCard (Card _sourceCard, List<Card> _destinationCards, Vector2 _destinationSlot, bool _sort, bool _animate, Boo.Lang.ICallable _processFunction)
 	{
-		Cards_GameLogic game = this;
-		
 		if (_sourceCard != null && _destinationCards != null)
 		{
-			if (_animate) StartCoroutine(game.MoveCard(_sourceCard, _destinationSlot, _processFunction));
+			if (_animate) StartCoroutine(MoveCard(_sourceCard, _destinationSlot, _processFunction));
 			_destinationCards.Add(_sourceCard);
 			_sourceCard = null;
 			
-			if (_sort && _destinationCards.Count > 1) _destinationCards.Sort(delegate(Card a, Card b) { return game.DescendingSorter(a, b); });
+			if (_sort && _destinationCards.Count > 1) _destinationCards.Sort(delegate(Card a, Card b) { return DescendingSorter(a, b); });
 		}
 	}
 	
