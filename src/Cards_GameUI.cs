@@ -59,8 +59,8 @@ public class Cards_GameUI : MonoBehaviour
 		{
 			audioManager.Prepare();					//Prepare Music and Sound players
 
-			if (musicToggleUI) musicToggleUI.isOn = (audioManager.musicPlayer as AudioSource).enabled;	//setup music toggle according to music source state
-			if (soundToggleUI) soundToggleUI.isOn = (audioManager.soundPlayer as AudioSource).enabled;	//setup sound toggle according to sound source state
+			if (musicToggleUI) musicToggleUI.isOn = audioManager.musicPlayer.enabled;	//setup music toggle according to music source state
+			if (soundToggleUI) soundToggleUI.isOn = audioManager.soundPlayer.enabled;	//setup sound toggle according to sound source state
 		}
 		else Debug.LogWarning("No audioManager assigned to GameUI script!  <Audio disabled>");
 	}
@@ -142,8 +142,7 @@ public class Cards_GameUI : MonoBehaviour
 				break;
 				
 				case GameEvent.SpecialCard:	 //special card situation
-						var cardType = -game.poolCards[game.inPool-1].suit;
-						switch((SpecialCardType)cardType)	//Special card type (opposite of suit)
+						switch((SpecialCardType)(-game.poolCards[game.inPool-1].suit))	//Special card type (opposite of suit)
 						{
 							case SpecialCardType.Fail:
 									ShowMessage("FAIL", Color.red);						//display fail message
@@ -176,31 +175,29 @@ public class Cards_GameUI : MonoBehaviour
 	{
 		if (!_highlight) yield break;	//do nothing in case Highlight not defined
 		_highlight.enabled = true;		//enable Highlight
-		float a = 0.1f;
 		
-		Color b = _highlight.effectColor;	//b = current Highlight effect color (_highlight color)
-		b.a = a;							//set Alpha
-		_highlight.effectColor = b;			//assign new color (with transparency a) to _hightlight
+		Color startColor = _highlight.effectColor;	//current Highlight effect color (_highlight color)
+		startColor.a = 0.1f;						//set Alpha
+		_highlight.effectColor = startColor;		//assign new color (with transparency 0.1) to _hightlight
 		while(game.gameEvent == GameEvent.SpecialCard)	//while special card event is active
 		{
-			float x = _highlight.effectColor.a + _speed * Time.deltaTime;	//x = current alpha value + (highlight appear speed) * time
-			Color y = _highlight.effectColor;
-			y.a = x;
-			_highlight.effectColor = y;				//set y to _higlight color
+			Color color = _highlight.effectColor;
+			color.a = _highlight.effectColor.a + _speed * Time.deltaTime;	//current alpha value + (highlight appear speed) * time
+			_highlight.effectColor = color;			//set color to _higlight
 			
 			if (_highlight.effectColor.a >= 0.9f || _highlight.effectColor.a <= 0.1f)	//check if highlight has reached one of possible alpha limits
 			{
 				if (_highlight.effectColor.a >= 0.9f) //if highlight has reached max value in previous/current iteration
 				{
-					Color ay = _highlight.effectColor;
-					ay.a = 0.89f;				//max value - 0.01
-					_highlight.effectColor = ay;
+					Color maxColor = _highlight.effectColor;
+					maxColor.a = 0.89f;				//max value - 0.01
+					_highlight.effectColor = maxColor;
 				}
 				else //if highlight has reached min value in previous/current iteration
 				{
-					Color ba = _highlight.effectColor;
-					ba.a = 0.11f;				//min value + 0.01
-					_highlight.effectColor = ba;
+					Color minColor = _highlight.effectColor;
+					minColor.a = 0.11f;				//min value + 0.01
+					_highlight.effectColor = minColor;
 				}
 				_speed = -_speed;				//change highlight direction (disappear/appear)
 			}

@@ -15,8 +15,8 @@ public class MainMenu : MonoBehaviour
 		{
 			audioManager.Prepare();					//Prepare Music and Sound players
 
-			if (musicToggleUI) musicToggleUI.isOn = (audioManager.musicPlayer as AudioSource).enabled;		//setup music toggle according to music source state	
-			if (soundToggleUI) soundToggleUI.isOn = (audioManager.soundPlayer as AudioSource).enabled;		//setup sound toggle according to sound source state	
+			if (musicToggleUI) musicToggleUI.isOn = audioManager.musicPlayer.enabled;		//setup music toggle according to music source state	
+			if (soundToggleUI) soundToggleUI.isOn = audioManager.soundPlayer.enabled;		//setup sound toggle according to sound source state	
 		}
 	}
 	
