@@ -182,7 +182,7 @@ public class Cards_GameUI : MonoBehaviour
 		while(game.gameEvent == GameEvent.SpecialCard)	//while special card event is active
 		{
 			Color color = _highlight.effectColor;
-			color.a = _highlight.effectColor.a + _speed * Time.deltaTime;	//current alpha value + (highlight appear speed) * time
+			color.a += _speed * Time.deltaTime;	//current alpha value + (highlight appear speed) * time
 			_highlight.effectColor = color;			//set color to _higlight
 			
 			if (_highlight.effectColor.a >= 0.9f || _highlight.effectColor.a <= 0.1f)	//check if highlight has reached one of possible alpha limits
